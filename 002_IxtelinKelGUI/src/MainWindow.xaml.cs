@@ -17,7 +17,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Shell;
 using Ixtelin.Kel.Model.Community;
-using Ixtelin.Kel.Model.Utilities;
 using Ixtelin.Kel.Model.Core;
 using Ixtelin.Kel.Model.Games;
 using Ixtelin.Kel.Model.System;
@@ -340,10 +339,9 @@ namespace Ixtelin.Kel.GUI
 
         public Point GetMouseLocationFormLParam(IntPtr lParam)
         {
-            // WM_NCHITTEST packs screen x in the low word and y in the high word. This split does
-            // not sign-extend the low word, so negative x on monitors to the left of the primary
-            // one comes out as a large positive value.
-            return (this.PointFromScreen(new Point((lParam.ToInt32() & 0xffff), (lParam.ToInt32() >> 16))));
+            // WM_NCHITTEST packs screen x in the low word and y in the high word. The low word is
+            // sign-extended, so x stays negative on monitors to the left of the primary one.
+            return (this.PointFromScreen(new Point((short)(lParam.ToInt32() & 0xffff), (lParam.ToInt32() >> 16))));
         }
 
         #endregion
@@ -519,9 +517,8 @@ namespace Ixtelin.Kel.GUI
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // The sync icon is added for every state other than IsSyncing and removed while
-                // syncing is in progress. This follows the code as written.
-                if (msg.Content != GameSaveSyncState.IsSyncing)
+                // The sync icon is shown while syncing is in progress and removed otherwise.
+                if (msg.Content == GameSaveSyncState.IsSyncing)
                 {
                     AddTrayIconState(TrayIconState.GameSavesSync);
                     SetTrayIcon();
@@ -559,7 +556,7 @@ namespace Ixtelin.Kel.GUI
                 }
                 else
                 {
-                    if (msg.Content.Status == NetworkStatus.Available)
+                    if (msg.Content.Status != NetworkStatus.Available)
                     {
                         AddTrayIconState(TrayIconState.OfflineMode);
                         SetTrayIcon();
@@ -863,7 +860,7 @@ namespace Ixtelin.Kel.GUI
                     _exitAppTipDialogWnd = null;
                     // Only an explicit confirm shuts the app down. Cancel or dismiss just closes
                     // the dialog.
-                    if (args.Result == DialogResult.Confirm)
+                    if (args.Result == ViewModel.Commons.DialogResult.Confirm)
                     {
                         App.ShutdownApp();
                     }
