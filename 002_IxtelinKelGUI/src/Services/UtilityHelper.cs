@@ -6,12 +6,6 @@ namespace Ixtelin.Kel.Services
 {
     public static class UtilityHelper
     {
-        /// <summary>
-        /// The folder under %LocalAppData% that holds the program's logs and statistics.
-        /// </summary>
-        public static readonly string DataFolder = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Ixtelin", "IxtelinCortex");
-
         public static string GetStringResources(string key)
         {
             return Application.Current.Resources[key] as string;
@@ -25,7 +19,8 @@ namespace Ixtelin.Kel.Services
         {
             try
             {
-                var folder = Path.Combine(DataFolder, "Logs");
+                var folder = Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Ixtelin\IxtelinCortex\Logs");
                 Directory.CreateDirectory(folder);
                 File.AppendAllText(
                     Path.Combine(folder, "IxtelinKel.log"),

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Ixtelin.Kel.Model.Core;
 using Ixtelin.Kel.Model.System;
@@ -14,7 +15,7 @@ namespace Ixtelin.Kel.Services.Commons
         /// <summary>
         /// The token of the status change message, which AppController registers with.
         /// </summary>
-        public const string StatusChangedMessageToken = "AppCore_StatusChangedMessage";
+        private const string StatusChangedMessageToken = "AppCore_StatusChangedMessage";
 
         private static readonly AppCoreService _default = new AppCoreService();
 
@@ -44,7 +45,9 @@ namespace Ixtelin.Kel.Services.Commons
             }
 
             DCSService.RegisterDetectModule(
-                new WindowDetectModule(Path.Combine(UtilityHelper.DataFolder, "DCS", "WindowDetect.avro")));
+                new WindowDetectModule(Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    @"Ixtelin\IxtelinCortex\DCS\WindowDetect.avro")));
             this.Status = AppCoreStatuses.Ready;
         }
 
