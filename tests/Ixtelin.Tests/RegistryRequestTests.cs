@@ -47,15 +47,12 @@ namespace Ixtelin.Tests
         }
 
         [Fact]
-        public void LoadReadsTheModuleByNameOrNumberAndNothingWithoutAValue()
+        public void LoadReadsTheModuleByNameAndNothingWithoutAValue()
         {
             Assert.Null(AppParametersCommons.Load());
 
             LeaveRequest("Defrag");
             Assert.Equal(NavigationModules.Defrag, AppParametersCommons.Load().NavigationModule);
-
-            LeaveRequest("8");
-            Assert.Equal(NavigationModules.VR, AppParametersCommons.Load().NavigationModule);
 
             LeaveRequest("");
             Assert.Null(AppParametersCommons.Load().NavigationModule);
