@@ -436,8 +436,12 @@ namespace Ixtelin.Kel.GUI
                 
                 if (isShowGameDesktop)
                 {
-                    // A new window is created on each boost without closing an earlier one.
-                    // RestoringAction closes only the latest one it holds.
+                    // An earlier window is closed first, as RestoringAction closes only the
+                    // latest one it holds.
+                    if (_exitGameDesktopWindow != null)
+                    {
+                        _exitGameDesktopWindow.Close();
+                    }
                     _exitGameDesktopWindow = new ExitGameDesktopWindow();
                     _exitGameDesktopWindow.ShowActivated = false;
                     _exitGameDesktopWindow.Show();
@@ -573,8 +577,8 @@ namespace Ixtelin.Kel.GUI
 
         private void RegisterShareFileTipNotificationMessage()
         {
-            // The view model is a shared instance, and each tip adds another CloseTip handler to
-            // it. One CloseTip event then fires once for every tip created before it.
+            // The view model is a shared instance, and each tip adds a CloseTip handler to it.
+            // Each handler removes itself when it runs, so it closes its tip only once.
             Messenger.Default.Register<ShareFileTipNotificationMessage>(this, (msg) =>
             {
                 var balloonTipVM = ViewModelLocator.ShareFileBalloonTipVM;
@@ -587,13 +591,16 @@ namespace Ixtelin.Kel.GUI
                         DataContext = balloonTipVM
                     };
 
-                    balloonTipVM.CloseTip += delegate(object s, EventArgs e)
+                    EventHandler closeTip = null;
+                    closeTip = delegate(object s, EventArgs e)
                     {
+                        balloonTipVM.CloseTip -= closeTip;
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
                         {
                             appNotifyIcon.CloseCustomBalloonTip(tipView);
                         });
                     };
+                    balloonTipVM.CloseTip += closeTip;
                     // The tip closes itself after 5000 ms, or earlier when CloseTip is raised.
                     appNotifyIcon.ShowCustomBalloonTip(tipView, PopupAnimation.Scroll, 5000);
                 });

@@ -47,8 +47,12 @@ namespace Ixtelin.Kel.GUI
                 {
                     // Set main window as a foreground window.
                     this._app.MainWindow.Show();
-                    // Restores a minimized window, which Show alone would leave minimized.
-                    this._app.MainWindow.WindowState = WindowState.Normal;
+                    // Restores a minimized window, which Show alone would leave minimized; a
+                    // maximized window stays maximized.
+                    if (this._app.MainWindow.WindowState == WindowState.Minimized)
+                    {
+                        this._app.MainWindow.WindowState = WindowState.Normal;
+                    }
                     (this._app.MainWindow as MainWindow).appNotifyIcon.Visible = true;
                     this._app.MainWindow.ShowInTaskbar = true;
                     this._app.MainWindow.Activate();

@@ -1,4 +1,5 @@
 using Ixtelin.Kel.Model.System;
+using Ixtelin.Kel.Services;
 using Ixtelin.Kel.Services.Commons;
 using Ixtelin.Kel.ViewModel;
 using Ixtelin.WPF.Library.MVVM.Messaging;
@@ -46,28 +47,35 @@ namespace Ixtelin.Kel.GUI.AppControllers
         /// </summary>
         private AppParametersCommons _appParametersCommons;
 
+        private readonly object _registryLock = new object();
+
         /// <summary>
         /// Called on a second launch and when the core turns Ready, so a request that arrives too
         /// early is kept and used on the later call.
         /// </summary>
         public void ExecuteCommandFromRegistry()
         {
-            var appParamsFromReg = AppParametersCommons.Load();
-            if (appParamsFromReg != null)
+            // A second launch and the Ready task may call at once; the lock lets only one of them
+            // read and delete the key and change the pending request.
+            lock (this._registryLock)
             {
-                // The whole Commons key is cleared right after reading, so each stored request is
-                // used at most once even if navigation does not happen.
-                AppParametersCommons.DeleteAllValue();
-                if (this._appParametersCommons == null)
+                var appParamsFromReg = AppParametersCommons.Load();
+                if (appParamsFromReg != null)
                 {
-                    this._appParametersCommons = appParamsFromReg;
+                    // The whole Commons key is cleared right after reading, so each stored request is
+                    // used at most once even if navigation does not happen.
+                    AppParametersCommons.DeleteAllValue();
+                    if (this._appParametersCommons == null)
+                    {
+                        this._appParametersCommons = appParamsFromReg;
+                    }
+                    else
+                    {
+                        // Newer non-null registry values overwrite the pending ones; a null value
+                        // keeps the older pending request.
+                        appParamsFromReg.Cover(this._appParametersCommons);
+                    }               
                 }
-                else
-                {
-                    // Newer non-null registry values overwrite the pending ones; a null value
-                    // keeps the older pending request.
-                    appParamsFromReg.Cover(this._appParametersCommons);
-                }               
             }
 
             // Pending parameters are kept when not Ready; the Ready message will call this method
@@ -113,7 +121,15 @@ namespace Ixtelin.Kel.GUI.AppControllers
         {
             if (msg.Content == AppCoreStatuses.Ready)
             {
-                this.ExecuteCommandFromRegistry();
+                try
+                {
+                    this.ExecuteCommandFromRegistry();
+                }
+                catch (Exception ex)
+                {
+                    // The task is not awaited, so a failure is logged here or it would be lost.
+                    UtilityHelper.PrintLog(string.Format("[AppController] [Messenger_AppCoreStatusChanged] error: {0}", ex));
+                }
             }
         }
 
