@@ -477,6 +477,7 @@ namespace Ixtelin.Kel.GUI
                 if (_exitGameDesktopWindow != null)
                 {
                     _exitGameDesktopWindow.Close();
+                    _exitGameDesktopWindow = null;
                 }
             });
         }
