@@ -37,7 +37,7 @@ namespace Ixtelin.Kel.GUI.AppControllers
         {
             // The token must match the sender's; a different token means Ready is never seen and
             // stored requests wait until the next launch.
-            Messenger.Default.Register<NotificationMessage<AppCoreStatuses>>(this, "AppCore_StatusChangedMessage", Messenger_AppCoreStatusChanged);
+            Messenger.Default.Register<NotificationMessage<AppCoreStatuses>>(this, AppCoreService.StatusChangedMessageToken, Messenger_AppCoreStatusChanged);
         }
 
 
@@ -99,14 +99,14 @@ namespace Ixtelin.Kel.GUI.AppControllers
         /// </summary>
         public void NavigateTo(NavigationModules module)
         {
-            var uiDispater = DispatcherHelper.UIDispatcher;
-            if (uiDispater.CheckAccess())
+            var uiDispatcher = DispatcherHelper.UIDispatcher;
+            if (uiDispatcher.CheckAccess())
             {
                 this.NavigateToBase(module);
             }
             else
             {
-                uiDispater.Invoke(new Action<NavigationModules>(this.NavigateToBase), module);
+                uiDispatcher.Invoke(new Action<NavigationModules>(this.NavigateToBase), module);
             }
         }
 
@@ -114,7 +114,7 @@ namespace Ixtelin.Kel.GUI.AppControllers
         {
             // Runs off the messenger's thread so the sender is not blocked; NavigateTo later moves
             // back to the UI dispatcher.
-            Task task = Task.Run(()=> { this.Messenger_AppCoreStatusChangedBase(msg); });
+            Task.Run(() => { this.Messenger_AppCoreStatusChangedBase(msg); });
         }
 
         private void Messenger_AppCoreStatusChangedBase(NotificationMessage<AppCoreStatuses> msg)
@@ -143,20 +143,20 @@ namespace Ixtelin.Kel.GUI.AppControllers
 
             // Cast without a null check: if the active view model is not VMMainNavigation, every
             // case below throws.
-            var v = ViewModelLocator.MainWindowVM.ActiveVM as VMMainNavigation;
+            var mainNavigation = ViewModelLocator.MainWindowVM.ActiveVM as VMMainNavigation;
 
             switch (module)
             {
                 case NavigationModules.SyncSaveGames:
                     {
-                        if (v.CurrentPageID != MainNavigationType.MyGames)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.MyGames)
                         {
-                            v.NavigateTo(MainNavigationType.MyGames);
+                            mainNavigation.NavigateTo(MainNavigationType.MyGames);
                         }
                         // Yields once so the main page switch can finish before its child
                         // navigation view model is read.
                         await Task.Delay(1);
-                        var gamesNavigation = v.GamesNavigationVM;
+                        var gamesNavigation = mainNavigation.GamesNavigationVM;
                         if (gamesNavigation.CurrentPageID != Model.System.GamesNavigationType.LibraryAndActions)
                         {
                             gamesNavigation.NavigateTo(Model.System.GamesNavigationType.LibraryAndActions);
@@ -166,78 +166,78 @@ namespace Ixtelin.Kel.GUI.AppControllers
 
                 case NavigationModules.Deals:
                     {
-                        if (v.CurrentPageID != MainNavigationType.Games)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.Games)
                         {
-                            v.NavigateTo(MainNavigationType.Games);
+                            mainNavigation.NavigateTo(MainNavigationType.Games);
                         }
                     }
                     break;
 
                 case NavigationModules.Boost:
                     {
-                        if (v.CurrentPageID != MainNavigationType.Utilities)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.Utilities)
                         {
-                            v.NavigateTo(MainNavigationType.Utilities);
+                            mainNavigation.NavigateTo(MainNavigationType.Utilities);
                         }
                         await Task.Delay(1);
-                        var gamesNavigation = v.UtilitiesNavigationVM;
-                        if (gamesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.BoostAndPerformance)
+                        var utilitiesNavigation = mainNavigation.UtilitiesNavigationVM;
+                        if (utilitiesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.BoostAndPerformance)
                         {
-                            gamesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.BoostAndPerformance);
+                            utilitiesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.BoostAndPerformance);
                         }
                     }
                     break;
 
                 case NavigationModules.Diagnose:
                     {
-                        if (v.CurrentPageID != MainNavigationType.Utilities)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.Utilities)
                         {
-                            v.NavigateTo(MainNavigationType.Utilities);
+                            mainNavigation.NavigateTo(MainNavigationType.Utilities);
                         }
                         await Task.Delay(1);
-                        var gamesNavigation = v.UtilitiesNavigationVM;
-                        if (gamesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Diagnostic)
+                        var utilitiesNavigation = mainNavigation.UtilitiesNavigationVM;
+                        if (utilitiesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Diagnostic)
                         {
-                            gamesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Diagnostic);
+                            utilitiesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Diagnostic);
                         }
                     }
                     break;
 
                 case NavigationModules.Tweak:
                     {
-                        if (v.CurrentPageID != MainNavigationType.Utilities)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.Utilities)
                         {
-                            v.NavigateTo(MainNavigationType.Utilities);
+                            mainNavigation.NavigateTo(MainNavigationType.Utilities);
                         }
                         await Task.Delay(1);
-                        var gamesNavigation = v.UtilitiesNavigationVM;
-                        if (gamesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Tweak)
+                        var utilitiesNavigation = mainNavigation.UtilitiesNavigationVM;
+                        if (utilitiesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Tweak)
                         {
-                            gamesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Tweak);
+                            utilitiesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Tweak);
                         }
                     }
                     break;
 
                 case NavigationModules.Defrag:
                     {
-                        if (v.CurrentPageID != MainNavigationType.Utilities)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.Utilities)
                         {
-                            v.NavigateTo(MainNavigationType.Utilities);
+                            mainNavigation.NavigateTo(MainNavigationType.Utilities);
                         }
                         await Task.Delay(1);
-                        var gamesNavigation = v.UtilitiesNavigationVM;
-                        if (gamesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Defrag)
+                        var utilitiesNavigation = mainNavigation.UtilitiesNavigationVM;
+                        if (utilitiesNavigation.CurrentPageID != Model.System.UtilitiesNavigationType.Defrag)
                         {
-                            gamesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Defrag);
+                            utilitiesNavigation.NavigateTo(Model.System.UtilitiesNavigationType.Defrag);
                         }
                     }
                     break;
 
                 case NavigationModules.VR:
                     {
-                        if (v.CurrentPageID != MainNavigationType.PCOptimization)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.PCOptimization)
                         {
-                            v.NavigateTo(MainNavigationType.PCOptimization);
+                            mainNavigation.NavigateTo(MainNavigationType.PCOptimization);
                         }                       
                     }
                     break;
@@ -247,12 +247,12 @@ namespace Ixtelin.Kel.GUI.AppControllers
                 case NavigationModules.Default:
                 case NavigationModules.MyGames:
                     {
-                        if (v.CurrentPageID != MainNavigationType.MyGames)
+                        if (mainNavigation.CurrentPageID != MainNavigationType.MyGames)
                         {
-                            v.NavigateTo(MainNavigationType.MyGames);
+                            mainNavigation.NavigateTo(MainNavigationType.MyGames);
                         }
                         await Task.Delay(1);
-                        var gamesNavigation = v.GamesNavigationVM;
+                        var gamesNavigation = mainNavigation.GamesNavigationVM;
                         if (gamesNavigation.CurrentPageID != default(Model.System.GamesNavigationType))
                         {
                             gamesNavigation.NavigateTo(default(Model.System.GamesNavigationType));

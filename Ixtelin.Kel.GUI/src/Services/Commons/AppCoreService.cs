@@ -15,7 +15,7 @@ namespace Ixtelin.Kel.Services.Commons
         /// <summary>
         /// The token of the status change message, which AppController registers with.
         /// </summary>
-        private const string StatusChangedMessageToken = "AppCore_StatusChangedMessage";
+        public const string StatusChangedMessageToken = "AppCore_StatusChangedMessage";
 
         private static readonly AppCoreService _default = new AppCoreService();
 
