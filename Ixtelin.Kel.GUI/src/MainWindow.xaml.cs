@@ -78,7 +78,7 @@ namespace Ixtelin.Kel.GUI
         {
             WM_LBUTTONUP = 0x0202,
             WM_NCHITTEST = 0x0084,
-            WM_NCMOUSELEAVE = 0x0002A2,
+            WM_NCMOUSELEAVE = 0x02A2,
             WM_NCLBUTTONDOWN = 0x00A1,
             WM_NCLBUTTONUP = 0x00A2
         }
@@ -135,7 +135,7 @@ namespace Ixtelin.Kel.GUI
             this.AddHandler(Keyboard.GotKeyboardFocusEvent,
                 (RoutedEventHandler)((s, e) =>
                 {
-                    if (e.OriginalSource == (object)this)
+                    if (e.OriginalSource == this)
                         return;
                     MainWindow.AddFocusedEffect();
                     e.Handled = true;
@@ -143,7 +143,7 @@ namespace Ixtelin.Kel.GUI
             this.AddHandler(Keyboard.LostKeyboardFocusEvent,
                 (RoutedEventHandler)((s, e) =>
                 {
-                    if (e.OriginalSource == (object)this)
+                    if (e.OriginalSource == this)
                         return;
                     MainWindow.RemoveFocusedEffect(e.OriginalSource);
                     e.Handled = true;
@@ -159,26 +159,22 @@ namespace Ixtelin.Kel.GUI
             IInputElement element = Keyboard.FocusedElement;
             if (element is UIElement)
             {
-                // This lookup throws if the resource key is missing. Its result is not used
-                // afterwards.
-                FrameworkElement resource =
-                    Application.Current.Resources["Ixtelin.FocusVisualStyle"] as FrameworkElement;
-                (element as UIElement).Effect = (Effect) new DropShadowEffect()
+                (element as UIElement).Effect = new DropShadowEffect()
                 {
                     Color = Colors.Yellow
                 };
             }
             else
-                (element as TextElement).Background = (Brush) new SolidColorBrush(Colors.White);
+                (element as TextElement).Background = new SolidColorBrush(Colors.White);
         }
 
         private static void RemoveFocusedEffect(object obj)
         {
             // A source that is neither a UIElement nor a TextElement makes the else branch throw.
             if (obj is UIElement)
-                (obj as UIElement).Effect = (Effect) null;
+                (obj as UIElement).Effect = null;
             else
-                (obj as TextElement).Background = (Brush) null;
+                (obj as TextElement).Background = null;
         }
 
         private static List<object> _focusedElements = new List<object>();
@@ -279,7 +275,7 @@ namespace Ixtelin.Kel.GUI
             switch ((WM_MESSAGES) msg)
             {
                 case WM_MESSAGES.WM_NCHITTEST:
-                    Point mousePos = GetMouseLocationFormLParam(lParam);
+                    Point mousePos = GetMouseLocationFromLParam(lParam);
                     // The pointer is in the bottom-right corner when it is within 18 DIPs of the
                     // right and bottom edges. Only inside that square is the resize border widened
                     // from 2 to 18, which makes the corner grip larger without thickening the
@@ -337,7 +333,7 @@ namespace Ixtelin.Kel.GUI
             return CallNextHookEx(_hookHandle, nCode, wParam, lParam);
         }
 
-        public Point GetMouseLocationFormLParam(IntPtr lParam)
+        public Point GetMouseLocationFromLParam(IntPtr lParam)
         {
             // WM_NCHITTEST packs screen x in the low word and y in the high word. The low word is
             // sign-extended, so x stays negative on monitors to the left of the primary one.
@@ -628,8 +624,7 @@ namespace Ixtelin.Kel.GUI
             }
 
 
-            WindowInteropHelper helper = new WindowInteropHelper(this);
-            _windowHandle = helper.Handle;
+            _windowHandle = new WindowInteropHelper(this).Handle;
             _hookProc = HookMessageProc;
             // This is a thread-local WH_MOUSE hook on the UI thread, so no module handle is
             // needed. It lets the window see button releases that happen outside the non-client
@@ -664,8 +659,7 @@ namespace Ixtelin.Kel.GUI
             else
             {
                 //cleanup the resource used
-                VMMainWindow viewModel = ViewModelLocator.MainWindowVM;
-                viewModel.Cleanup();
+                ViewModelLocator.MainWindowVM.Cleanup();
 
                 if (_hookHandle != IntPtr.Zero)
                 {
@@ -765,11 +759,11 @@ namespace Ixtelin.Kel.GUI
             ShowWindowCore();
 
 
-            var viewModel = DataRepository.Default["UserConfig"] as UserConfig;
+            var userConfig = DataRepository.Default["UserConfig"] as UserConfig;
 
-            if (viewModel != null)
+            if (userConfig != null)
             {
-                viewModel.LastWindowState = WindowState.Normal;
+                userConfig.LastWindowState = WindowState.Normal;
             }
         }
 
@@ -786,8 +780,8 @@ namespace Ixtelin.Kel.GUI
 
             ShowWindowCore();
 
-            var viewModel = DataRepository.Default["UserConfig"] as UserConfig;
-            if (viewModel != null) viewModel.LastWindowState = WindowState.Maximized;
+            var userConfig = DataRepository.Default["UserConfig"] as UserConfig;
+            if (userConfig != null) userConfig.LastWindowState = WindowState.Maximized;
         }
 
         private void MainWindowMaximize_CanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -1062,20 +1056,20 @@ namespace Ixtelin.Kel.GUI
         {
             // Reporting is skipped when no detect module is registered. The write to file runs
             // without blocking the UI thread.
-            var md = DCSService.GetDetectModule<Ixtelin.Kel.Services.BigData.IWindowDetectModule>();
-            if (md == null)
+            var detectModule = DCSService.GetDetectModule<IWindowDetectModule>();
+            if (detectModule == null)
                 return;
-            md.MaximumViaMainUI();
-            await md.TrySerializeAvroDataToFileAync();
+            detectModule.MaximumViaMainUI();
+            await detectModule.TrySerializeAvroDataToFileAsync();
         }
 
         private async void CollectWindowNormal()
         {
-            var md = DCSService.GetDetectModule<Ixtelin.Kel.Services.BigData.IWindowDetectModule>();
-            if (md == null)
+            var detectModule = DCSService.GetDetectModule<IWindowDetectModule>();
+            if (detectModule == null)
                 return;
-            md.NormalSizeViaMainUI();
-            await md.TrySerializeAvroDataToFileAync();
+            detectModule.NormalSizeViaMainUI();
+            await detectModule.TrySerializeAvroDataToFileAsync();
         }
 
         #endregion

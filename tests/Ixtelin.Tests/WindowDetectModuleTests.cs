@@ -36,9 +36,9 @@ namespace Ixtelin.Tests
 
             module.MaximumViaMainUI();
             module.NormalSizeViaMainUI();
-            Assert.True(await module.TrySerializeAvroDataToFileAync());
+            Assert.True(await module.TrySerializeAvroDataToFileAsync());
             module.MaximumViaMainUI();
-            Assert.True(await module.TrySerializeAvroDataToFileAync());
+            Assert.True(await module.TrySerializeAvroDataToFileAsync());
 
             Assert.Equal(new[] { "Maximum", "NormalSize", "Maximum" }, ReadActions(filePath));
             using (var reader = DataFileReader<GenericRecord>.OpenReader(filePath))
@@ -57,10 +57,10 @@ namespace Ixtelin.Tests
             var module = new WindowDetectModule(filePath);
 
             module.MaximumViaMainUI();
-            Assert.False(await module.TrySerializeAvroDataToFileAync());
+            Assert.False(await module.TrySerializeAvroDataToFileAsync());
 
             File.Delete(blocker);
-            Assert.True(await module.TrySerializeAvroDataToFileAync());
+            Assert.True(await module.TrySerializeAvroDataToFileAsync());
             Assert.Equal(new[] { "Maximum" }, ReadActions(filePath));
         }
     }

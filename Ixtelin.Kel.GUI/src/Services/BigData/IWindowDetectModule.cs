@@ -14,6 +14,6 @@ namespace Ixtelin.Kel.Services.BigData
         /// <summary>
         /// Appends the recorded events to the statistics file; false when it cannot be written.
         /// </summary>
-        Task<bool> TrySerializeAvroDataToFileAync();
+        Task<bool> TrySerializeAvroDataToFileAsync();
     }
 }

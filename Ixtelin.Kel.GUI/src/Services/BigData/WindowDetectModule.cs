@@ -36,7 +36,7 @@ namespace Ixtelin.Kel.Services.BigData
             this.Record("NormalSize");
         }
 
-        public Task<bool> TrySerializeAvroDataToFileAync()
+        public Task<bool> TrySerializeAvroDataToFileAsync()
         {
             return Task.Run(() =>
             {
